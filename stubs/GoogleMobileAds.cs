@@ -1,0 +1,191 @@
+// Stand-in for Google Mobile Ads for Unity (GoogleMobileAds.Api), an ad service that is not rebuilt:
+// a request fills unless the host switches fill off, and each ad shown or removed prints one line.
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        // Host switches: whether requests fill, and whether the player taps through a video.
+        public static bool fill = true;
+        public static bool tapThrough;
+        public static List<string> shown = new List<string>();
+
+        public static void Initialize(string appId)
+        {
+        }
+
+        public static void Reset()
+        {
+            fill = true;
+            tapThrough = false;
+            shown.Clear();
+            RewardBasedVideoAd.Instance = new RewardBasedVideoAd();
+        }
+
+        internal static void Say(string what, AdRequest request)
+        {
+            string line = "[ads] " + what + (request != null && request.nonPersonalised ? " (non-personalised)" : "");
+            shown.Add(line);
+            Console.WriteLine(line);
+        }
+
+        internal static AdFailedToLoadEventArgs NoFill()
+        {
+            return new AdFailedToLoadEventArgs { Message = "No fill" };
+        }
+    }
+
+    public class AdRequest
+    {
+        internal bool nonPersonalised;
+
+        public class Builder
+        {
+            AdRequest request = new AdRequest();
+
+            public Builder AddExtra(string key, string value)
+            {
+                if (key == "npa")
+                    request.nonPersonalised = value == "1";
+                return this;
+            }
+
+            public AdRequest Build()
+            {
+                return request;
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public enum AdPosition
+    {
+        Top
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message;
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type;
+        public double Amount;
+    }
+
+    public class BannerView
+    {
+        AdRequest showing;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            if (!MobileAds.fill)
+            {
+                OnAdFailedToLoad?.Invoke(this, MobileAds.NoFill());
+                return;
+            }
+            showing = request;
+            MobileAds.Say("banner shown", request);
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            if (showing != null)
+                MobileAds.Say("banner removed", null);
+            showing = null;
+        }
+    }
+
+    public class InterstitialAd
+    {
+        AdRequest loaded;
+
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            if (MobileAds.fill)
+                loaded = request;
+            else
+                OnAdFailedToLoad?.Invoke(this, MobileAds.NoFill());
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded != null;
+        }
+
+        public void Show()
+        {
+            if (loaded == null)
+                return;
+            MobileAds.Say("interstitial shown", loaded);
+            loaded = null;
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            loaded = null;
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+        AdRequest loaded;
+
+        public static RewardBasedVideoAd Instance = new RewardBasedVideoAd();
+
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            if (MobileAds.fill)
+                loaded = request;
+            else
+                OnAdFailedToLoad?.Invoke(this, MobileAds.NoFill());
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded != null;
+        }
+
+        // Plays to the end and rewards, unless the player taps through to the advertiser.
+        public void Show()
+        {
+            if (loaded == null)
+                return;
+            MobileAds.Say("rewarded video shown", loaded);
+            loaded = null;
+            if (MobileAds.tapThrough)
+                OnAdLeavingApplication?.Invoke(this, EventArgs.Empty);
+            else
+                OnAdRewarded?.Invoke(this, new Reward { Type = "free play", Amount = 1 });
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
