@@ -24,11 +24,11 @@ public class MainMenu : MonoBehaviour {
   }
 
 /// <summary>
-/// Opens euconsent, while Profile.LoadConsent opens the consent scene.
+/// Opens the consent scene, as Profile.LoadConsent does.
 /// </summary>
 public void LoadConsent()
   {
-      SceneManager.LoadScene("euconsent");
+      SceneManager.LoadScene("consent");
   }
 
 	public void LoadShop()

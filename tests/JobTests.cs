@@ -21,4 +21,34 @@ public class JobTests
         Game.Start("DE", again: true);
         Assert.Equal("mainmenu", Engine.scene);
     }
+
+    [Fact]
+    public void MainMenuOpensBoardsConsentAndPanels()
+    {
+        Game.Start();
+        Game.Tap<MainMenu>(m => m.LoadShop());
+        Assert.True(Game.Shown("Shop"));
+        Game.Tap<MainMenu>(m => m.CloseShop());
+        Assert.False(Game.Shown("Shop"));
+        Game.Tap<MainMenu>(m => m.LoadProfile());
+        Assert.True(Game.Shown("Profile"));
+        Game.Tap<MainMenu>(m => m.CloseProfile());
+        Assert.False(Game.Shown("Profile"));
+
+        Game.Tap<MainMenu>(m => m.LoadConsent());
+        Assert.Equal("consent", Engine.scene);
+        Game.Tap<Consent>(c => c.ConsentPA());
+        Game.Tap<MainMenu>(m => m.LoadEU());
+        Assert.Equal("euboard", Engine.scene);
+        Assert.True(Game.Find<AdBanner>().eufindGame);
+
+        Game.Start(again: true);
+        Game.Tap<MainMenu>(m => m.LoadUS());
+        Assert.Equal("usboard", Engine.scene);
+        Assert.True(Game.Find<AdBanner>().usfindGame);
+
+        Game.Start(again: true);
+        Game.Tap<MainMenu>(m => m.Exit());
+        Assert.True(Application.quitRequested);
+    }
 }
