@@ -111,16 +111,13 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // What the interstitial and the rewarded video share: one request loads one showing.
+    public class FullScreenAd
     {
         AdRequest loaded;
 
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
-
-        public InterstitialAd(string adUnitId)
-        {
-        }
 
         public void LoadAd(AdRequest request)
         {
@@ -135,57 +132,61 @@ namespace GoogleMobileAds.Api
             return loaded != null;
         }
 
-        public void Show()
-        {
-            if (loaded == null)
-                return;
-            MobileAds.Say("interstitial shown", loaded);
-            loaded = null;
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
-        }
-
         public void Destroy()
         {
             loaded = null;
         }
+
+        internal bool Play(string what)
+        {
+            if (loaded == null)
+                return false;
+            MobileAds.Say(what, loaded);
+            loaded = null;
+            return true;
+        }
+
+        internal void Close()
+        {
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : FullScreenAd
     {
-        AdRequest loaded;
+        public InterstitialAd(string adUnitId)
+        {
+        }
 
+        public void Show()
+        {
+            if (Play("interstitial shown"))
+                Close();
+        }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
+    {
         public static RewardBasedVideoAd Instance = new RewardBasedVideoAd();
 
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            if (MobileAds.fill)
-                loaded = request;
-            else
-                OnAdFailedToLoad?.Invoke(this, MobileAds.NoFill());
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded != null;
+            LoadAd(request);
         }
 
         // Plays to the end and rewards, unless the player taps through to the advertiser.
         public void Show()
         {
-            if (loaded == null)
+            if (!Play("rewarded video shown"))
                 return;
-            MobileAds.Say("rewarded video shown", loaded);
-            loaded = null;
             if (MobileAds.tapThrough)
                 OnAdLeavingApplication?.Invoke(this, EventArgs.Empty);
             else
                 OnAdRewarded?.Invoke(this, new Reward { Type = "free play", Amount = 1 });
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            Close();
         }
     }
 }
