@@ -118,9 +118,13 @@ public class AdBanner : MonoBehaviour
      public void LoadBanner()
      {
           // adsup is set only once a banner has loaded, so this skips a new request while one is
-          // showing.
+          // showing. A view still loading is destroyed before the new one replaces it.
           if (adsup == false)
           {
+               if (bannerView != null)
+               {
+                    bannerView.Destroy();
+               }
                this.RequestBannerTop();
           }
 

@@ -207,7 +207,7 @@ private bool gameOn;
     {
         Debug.LogError(error.GenerateErrorReport());
         // Exact text comparison, so any other wording of the error skips the message.
-        if(error.GenerateErrorReport() == "/Client/LoginWithCustomID: Cannot resolve destination host")
+        if(error.GenerateErrorReport() == "/Client/LoginWithAndroidDeviceID: Cannot resolve destination host")
 		{
 			print("Please check internet connection");
 		}

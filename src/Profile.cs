@@ -37,11 +37,12 @@ public class Profile : MonoBehaviour {
         {
         login = loginmain.GetComponent<Login>(); // get the script component
         profileLogin = true;
+        string shownEmail = login._email;
 
         if(login._email == null || login._email == string.Empty)
         {
-            // Writes the placeholder back into Login, so after this _email is no longer empty.
-            login._email = "No email registered";
+            // The placeholder is only shown; Login keeps the empty email.
+            shownEmail = "No email registered";
             registerBut.gameObject.SetActive(true);
             loginBut.gameObject.SetActive(false);
         }
@@ -53,7 +54,7 @@ public class Profile : MonoBehaviour {
 
 
 		ID.text = "Player ID : " + login.ID;
-		emailText.text = "Email : " + login._email;
+		emailText.text = "Email : " + shownEmail;
 
         // The consent button appears only for players in the listed countries.
         if(login.consent)
@@ -119,7 +120,7 @@ var request = new LoginWithEmailAddressRequest
 };
 PlayFabClientAPI.LoginWithEmailAddress(request,
     result => {
-        // Still shows the email stored in Login, not the address just typed in.
+        login._email = email;
         emailText.text = "Email : " + login._email;
         errorButton.gameObject.SetActive(true);
         _error.text = "Login Successful";

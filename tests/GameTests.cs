@@ -90,6 +90,11 @@ public class GameTests
         Assert.False(Game.Shown("LoginButton"));
         Assert.True(Game.Shown("ConsentButton"));
         Assert.Equal("No Subscription Found", Game.Text("Subscription"));
+        Game.Tap<MainMenu>(m => m.LoadConsent());
+        Game.Tap<Consent>(c => c.ConsentPA());
+        Game.Tap<MainMenu>(m => m.LoadProfile());
+        Assert.True(Game.Shown("RegisterButton"));
+        Assert.False(Game.Shown("LoginButton"));
 
         Game.Player.Email = "ann@example.com";
         Store.takesPayment = true;
