@@ -319,10 +319,8 @@ public class AdBanner : MonoBehaviour
      }
 
 
-     public void HandleRewardBasedVideoRewarded(object sender, GoogleMobileAds.Api.Reward args)
+     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
      {
-          string type = args.Type;
-          double amount = args.Amount;
           UpdateVid();
           // Finishing the video gives the standard continue in whichever game is running.
           if (eufindGame && euGameScript.euGameOn)

@@ -76,8 +76,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type;
-        public double Amount;
     }
 
     public class BannerView
@@ -185,7 +183,7 @@ namespace GoogleMobileAds.Api
             if (MobileAds.tapThrough)
                 OnAdLeavingApplication?.Invoke(this, EventArgs.Empty);
             else
-                OnAdRewarded?.Invoke(this, new Reward { Type = "free play", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
             Close();
         }
     }
