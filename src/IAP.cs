@@ -288,10 +288,10 @@ using UnityEngine.UI;
         /// </summary>
         public void GetInvent(GetUserInventoryResult inventory)
     {
-        List<ItemInstance> itemIds = new List<ItemInstance>();
-                itemIds = inventory.Inventory;
+        List<ItemInstance> items = new List<ItemInstance>();
+                items = inventory.Inventory;
       
-        foreach (var item in itemIds)
+        foreach (var item in items)
         {
       
         if (item.ItemId == BUY_SUB1)
@@ -325,9 +325,9 @@ using UnityEngine.UI;
         }
 
         // Only the CR currency is read; other currencies are ignored.
-        Dictionary<string, int> vcURR = inventory.VirtualCurrency;
+        Dictionary<string, int> virtualCurrency = inventory.VirtualCurrency;
 
-               foreach (var item in vcURR)
+               foreach (var item in virtualCurrency)
         {
             string name = item.Key;
             switch (name)

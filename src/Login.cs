@@ -72,8 +72,8 @@ private bool gameOn;
         PlayFabClientAPI.GetAccountInfo(request, resultemail => 
         {
             _email = resultemail.AccountInfo.PrivateInfo.Email;
-        }, errorname => {
-            Debug.Log(errorname.GenerateErrorReport());
+        }, error => {
+            Debug.Log(error.GenerateErrorReport());
         });
 
         var request_location = new GetPlayerProfileRequest
@@ -104,9 +104,9 @@ private bool gameOn;
 }
 
         // Countries listed here need data consent before play.
-        foreach(string countries in countrylist)
+        foreach(string listedCountry in countrylist)
         {
-            if(country == countries)
+            if(country == listedCountry)
             {
                 consent = true;
             }
@@ -132,11 +132,11 @@ private bool gameOn;
 
      public void GetInvent(GetUserInventoryResult inventory)
     {
-        List<ItemInstance> itemIds = new List<ItemInstance>();
+        List<ItemInstance> items = new List<ItemInstance>();
    
-        itemIds = inventory.Inventory;
+        items = inventory.Inventory;
       
-        foreach (var item in itemIds)
+        foreach (var item in items)
         {
         if (item.ItemId == "sub1")
             {
@@ -168,9 +168,9 @@ private bool gameOn;
     
         }
 
-        Dictionary<string, int> vcURR = inventory.VirtualCurrency;
+        Dictionary<string, int> virtualCurrency = inventory.VirtualCurrency;
 
-        foreach (var item in vcURR)
+        foreach (var item in virtualCurrency)
         {
             string name = item.Key;
             switch (name)
