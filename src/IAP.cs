@@ -288,8 +288,7 @@ using UnityEngine.UI;
         /// </summary>
         public void GetInvent(GetUserInventoryResult inventory)
     {
-        List<ItemInstance> items = new List<ItemInstance>();
-                items = inventory.Inventory;
+        List<ItemInstance> items = inventory.Inventory;
       
         foreach (var item in items)
         {

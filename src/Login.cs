@@ -92,9 +92,7 @@ private bool gameOn;
 
     void ResultLocation(GetPlayerProfileResult locationresult)
     {
-        List<LocationModel> locations = new List<LocationModel>();
- 
- locations = locationresult.PlayerProfile.Locations;
+        List<LocationModel> locations = locationresult.PlayerProfile.Locations;
  
    // Only the last listed location's country is kept; with no locations, country stays null and
    // consent stays false.
@@ -132,9 +130,7 @@ private bool gameOn;
 
      public void GetInvent(GetUserInventoryResult inventory)
     {
-        List<ItemInstance> items = new List<ItemInstance>();
-   
-        items = inventory.Inventory;
+        List<ItemInstance> items = inventory.Inventory;
       
         foreach (var item in items)
         {
