@@ -93,10 +93,10 @@ using UnityEngine.UI;
          // four assigned Text elements in the order sub1, sub2, sub7, sub30.
          if(IsInitialized)
         {
-        _description[0].text = m_StoreController.products.WithID("sub1").metadata.localizedDescription + " -  " + m_StoreController.products.WithID("sub1").metadata.localizedPriceString;
-        _description[1].text = m_StoreController.products.WithID("sub2").metadata.localizedDescription + " - " + m_StoreController.products.WithID("sub2").metadata.localizedPriceString;
-        _description[2].text = m_StoreController.products.WithID("sub7").metadata.localizedDescription + " - " + m_StoreController.products.WithID("sub7").metadata.localizedPriceString;
-        _description[3].text = m_StoreController.products.WithID("sub30").metadata.localizedDescription + " - " + m_StoreController.products.WithID("sub30").metadata.localizedPriceString;
+        _description[0].text = m_StoreController.products.WithID(BUY_SUB1).metadata.localizedDescription + " -  " + m_StoreController.products.WithID(BUY_SUB1).metadata.localizedPriceString;
+        _description[1].text = m_StoreController.products.WithID(BUY_SUB2).metadata.localizedDescription + " - " + m_StoreController.products.WithID(BUY_SUB2).metadata.localizedPriceString;
+        _description[2].text = m_StoreController.products.WithID(BUY_SUB7).metadata.localizedDescription + " - " + m_StoreController.products.WithID(BUY_SUB7).metadata.localizedPriceString;
+        _description[3].text = m_StoreController.products.WithID(BUY_SUB30).metadata.localizedDescription + " - " + m_StoreController.products.WithID(BUY_SUB30).metadata.localizedPriceString;
         }
 
 
