@@ -279,7 +279,7 @@ using UnityEngine.UI;
         // Build the request object and assign a function to handle the result
         var invrequest = new GetUserInventoryRequest();
 
-        PlayFabClientAPI.GetUserInventory(invrequest, GetInvent, ChipsError);
+        PlayFabClientAPI.GetUserInventory(invrequest, GetInvent, InventoryError);
     }
 
         /// <summary>
@@ -340,7 +340,7 @@ using UnityEngine.UI;
 
     }
 
-        void ChipsError(PlayFabError error)
+        void InventoryError(PlayFabError error)
     {
     }
 
